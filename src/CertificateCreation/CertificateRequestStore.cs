@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Security.Cryptography.X509Certificates;
 using Lantevan.CustomBazinga.Pki.CertificateRequests;
-using Lantevan.CustomBazinga.Pki.Factories;
 using Lantevan.CustomBazinga.Pki.X509;
 using Lantevan.Lss.Logic.CertificateCreation;
 

@@ -79,7 +79,7 @@ namespace Lantevan.Lss.Logic.Implementation.Documents
         {
             // Signing must come first: the encrypted envelope wraps the signed bytes, so reversing
             // the order would leave the signature inside unreadable without decryption.
-            var signedData = this.SignData(signCertificate, signer, this.dataToSignAndEncrypt);
+            var signedData = this.SignData(signCertificate, signer, this.dataToSignAndEncrypt, false);
             this.EncryptData(encryptor, signedData);
 
             return this.CreateReport(requestId, signCertificate);

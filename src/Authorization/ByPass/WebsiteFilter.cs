@@ -4,7 +4,6 @@ using System.Linq;
 
 using Lantevan.CustomBazinga.Pki.CertificateRequests;
 using Lantevan.Lss.Common.Extensions;
-using Lantevan.Lss.Contracts.Model.ByPass;
 using Lantevan.Lss.Logic.Authorization.ByPass;
 using Lantevan.Lss.Logic.Configuration;
 

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using Lantevan.Lss.Logic;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Injection;
+using Unity.Lifetime;
 
 namespace Lss.Logic.Implementation
 {

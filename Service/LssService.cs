@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
 using System.ServiceModel;
 using System.ServiceModel.Web;
 using System.Threading;
@@ -209,7 +208,7 @@ namespace Lantevan.Lss.Service
 
         /// <summary>
         /// Выполняет задачу в отдельном STA-потоке (его требуют окна) в контексте текущего запроса;
-        /// исключение становится HTTP-ошибкой с его сообщением.
+        /// исключение передается ErrorMessageBehavior.
         /// </summary>
         private TReport Run<TTask, TReport>(TTask task, Func<TTask, TReport> operation) where TTask : Task
         {
@@ -245,7 +244,7 @@ namespace Lantevan.Lss.Service
 
             if (error != null)
             {
-                throw new WebFaultException<string>(error.Message, HttpStatusCode.InternalServerError);
+                throw error;
             }
             return report;
         }

@@ -54,7 +54,8 @@ namespace Lantevan.Lss.Service
         /// </summary>
         public static DIContainer CreateContainer()
         {
-            DIContainer container = new UnityDIContainer(new UnityContainer());
+            var unityContainer = new UnityContainer();
+            DIContainer container = new UnityDIContainer(unityContainer);
             container.RegisterInstance(typeof(DIContainer), container, InstanceLifeTime.Singleton);
 
             container.Register(typeof(IAppSettings), typeof(AppSettings));
@@ -81,8 +82,8 @@ namespace Lantevan.Lss.Service
             container.RegisterInstance(typeof(IWebsitesBypassBook), new WebsitesBypassBook(uriFilter), InstanceLifeTime.Singleton);
             container.RegisterInstance(typeof(IWebsiteFilter),
                 new WebsiteFilter(container.Resolve<IWebsiteProvider>(), uriFilter, DateTime.MaxValue), InstanceLifeTime.Singleton);
-            container.RegisterInstance(typeof(IDialogCertificateSelector),
-                container.Resolve<DialogCertificateSelector>(), InstanceLifeTime.Singleton);
+            // Created on first use: the selector holds a WPF window, which a host without WPF cannot load.
+            unityContainer.RegisterSingleton<IDialogCertificateSelector, DialogCertificateSelector>();
             return container;
         }
 
@@ -116,7 +117,7 @@ namespace Lantevan.Lss.Service
                 MaxReceivedMessageSize = int.MaxValue,
                 ReaderQuotas = XmlDictionaryReaderQuotas.Max
             };
-            host.AddServiceEndpoint(typeof(ILssService), binding, string.Empty);
+            host.AddServiceEndpoint(typeof(ILssService), binding, string.Empty).Behaviors.Add(new ErrorMessageBehavior());
             return host;
         }
     }

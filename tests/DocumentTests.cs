@@ -117,7 +117,7 @@ namespace Lss.Tests
 
             public DecryptInfo Decrypt(byte[] encryptedData, bool verifyCertificate)
             {
-                return new DecryptInfo { DecryptedData = data };
+                return new DecryptInfo { DecryptedData = data, DecryptCertificate = TestCertificates.Create("Получатель") };
             }
 
             public X509Certificate2 GetDecryptCertificate(byte[] encryptedData)

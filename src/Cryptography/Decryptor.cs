@@ -47,7 +47,7 @@ namespace Lantevan.Lss.Logic.Implementation.Cryptography
             // The recipient is chosen before decryption, so that Decrypt uses a recipient whose
             // certificate is in the store instead of trying each one in turn.
             RecipientInfo recipientInfo = GetRecipientForDecryption(envelopedCms);
-            envelopedCms.Decrypt(recipientInfo);
+            envelopedCms.Decrypt(recipientInfo, new X509Certificate2Collection(FindCertificate(recipientInfo)));
 
             // The store is searched again after decryption to get the certificate object that goes
             // into the result.

@@ -8,12 +8,12 @@ using System.Net;
 using System.Security.Cryptography.Pkcs;
 using Org.BouncyCastle.Asn1;
 using Org.BouncyCastle.Asn1.Cms;
-using PkcsObjectIdentifiers = Org.BouncyCastle.Asn1.Pkcs.PkcsObjectIdentifiers;
 using Org.BouncyCastle.Math;
 using Org.BouncyCastle.Security;
 using Org.BouncyCastle.Tsp;
 using BcContentInfo = Org.BouncyCastle.Asn1.Cms.ContentInfo;
 using BcSignerInfo = Org.BouncyCastle.Asn1.Cms.SignerInfo;
+using PkcsObjectIdentifiers = Org.BouncyCastle.Asn1.Pkcs.PkcsObjectIdentifiers;
 
 namespace Lantevan.CustomBazinga.Pki.Pkcs.TimeStamping
 {
@@ -45,16 +45,24 @@ namespace Lantevan.CustomBazinga.Pki.Pkcs.TimeStamping
             {
                 throw new ArgumentNullException("url");
             }
-
-            var contentInfo = BcContentInfo.GetInstance(Asn1Object.FromByteArray(signedCms.Encode()));
-            var signedData = SignedData.GetInstance(contentInfo.Content);
-            var signerInfos = signedData.SignerInfos.Cast<Asn1Encodable>().Select(BcSignerInfo.GetInstance).ToList();
-            if (signerIndex < 0 || signerIndex >= signerInfos.Count)
+            if (signerIndex < 0 || signerIndex >= signedCms.SignerInfos.Count)
             {
                 throw new ArgumentOutOfRangeException("signerIndex");
             }
 
-            var signer = signerInfos[signerIndex];
+            // The signer is found in the encoded message by its signature value, not by its
+            // position: an encoder may put the signers in another order than SignerInfos.
+            var signature = signedCms.SignerInfos[signerIndex].GetSignature();
+            var contentInfo = BcContentInfo.GetInstance(Asn1Object.FromByteArray(signedCms.Encode()));
+            var signedData = SignedData.GetInstance(contentInfo.Content);
+            var signerInfos = signedData.SignerInfos.Cast<Asn1Encodable>().Select(BcSignerInfo.GetInstance).ToList();
+            var position = signerInfos.FindIndex(x => x.EncryptedDigest.GetOctets().SequenceEqual(signature));
+            if (position < 0)
+            {
+                throw new InvalidOperationException("Подписчик не найден в закодированном сообщении.");
+            }
+
+            var signer = signerInfos[position];
             var token = RequestToken(signer, url, timeout);
 
             var unsignedAttributes = signer.UnauthenticatedAttributes == null
@@ -63,10 +71,10 @@ namespace Lantevan.CustomBazinga.Pki.Pkcs.TimeStamping
             unsignedAttributes = unsignedAttributes.Add(
                 PkcsObjectIdentifiers.IdAASignatureTimeStampToken, Asn1Object.FromByteArray(token.GetEncoded()));
 
-            signerInfos[signerIndex] = new BcSignerInfo(signer.SignerID, signer.DigestAlgorithm, signer.AuthenticatedAttributes,
+            signerInfos[position] = new BcSignerInfo(signer.SignerID, signer.DigestAlgorithm, signer.AuthenticatedAttributes,
                 signer.DigestEncryptionAlgorithm, signer.EncryptedDigest, new DerSet(unsignedAttributes.ToAsn1EncodableVector()));
 
-            // BerSet keeps the signers in their order, so the indexes stay as they were.
+            // BerSet keeps the signers in their order.
             var stamped = new SignedData(signedData.DigestAlgorithms, signedData.EncapContentInfo, signedData.Certificates,
                 signedData.CRLs, new BerSet(new Asn1EncodableVector(signerInfos.ToArray())));
             signedCms.Decode(new BcContentInfo(contentInfo.ContentType, stamped).GetDerEncoded());

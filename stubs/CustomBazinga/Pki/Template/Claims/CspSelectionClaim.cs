@@ -21,7 +21,9 @@ namespace Lantevan.CustomBazinga.Pki.Template.Claims
         public int CspType { get; set; }
 
         /// <summary>
-        /// Назначение ключа в контейнере.
+        /// Назначение ключа в контейнере. Тип - System.Security.Cryptography.KeyNumber: Lss пишет
+        /// KeyNumber.Exchange в файле, где импортированы и System.Security.Cryptography, и
+        /// Lantevan.CustomBazinga.Pki.Template, так что свой KeyNumber сделал бы имя неоднозначным.
         /// </summary>
         public KeyNumber KeyNumber { get; set; }
 

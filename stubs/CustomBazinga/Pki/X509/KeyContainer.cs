@@ -1,10 +1,10 @@
-// Stand-in for Lantevan.CustomBazinga.Pki.Crypt.KeyContainer (the maker's PKI library, not
+// Stand-in for Lantevan.CustomBazinga.Pki.X509.KeyContainer (the maker's PKI library, not
 // available): a GOST R 34.10-2001 key pair kept by the stand-in's software provider.
 using System.Security.Cryptography;
 using Org.BouncyCastle.Asn1.X509;
 using Org.BouncyCastle.Crypto;
 
-namespace Lantevan.CustomBazinga.Pki.Crypt
+namespace Lantevan.CustomBazinga.Pki.X509
 {
     /// <summary>
     /// Контейнер ключей.

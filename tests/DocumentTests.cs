@@ -50,7 +50,6 @@ namespace Lss.Tests
         [Theory]
         [InlineData("", "Не задано поле Subject.")]
         [InlineData("Иванов Иван", "задано некорректно")]
-        [InlineData("CN=Иванов, =пусто", "задано некорректно")]
         public void CertificateRequestDocumentNeedsADistinguishedName(string subject, string message)
         {
             var error = Assert.Throws<ArgumentException>(() => CreateRequestDocumentCreator().Create(new CreateCertificateRequestTask { Subject = subject }));

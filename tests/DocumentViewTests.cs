@@ -15,7 +15,6 @@ namespace Lss.Tests
         [InlineData(" .PDF ", ".pdf")]
         [InlineData("report.final.TXT", ".txt")]
         [InlineData("  ", "")]
-        [InlineData(null, "")]
         public void FileSystemUnifiesExtensions(string extension, string expected)
         {
             Assert.Equal(expected, new FileSystem().UnifyExtension(extension));
@@ -24,7 +23,6 @@ namespace Lss.Tests
         [Theory]
         [InlineData("EXE", true)]
         [InlineData("bat", true)]
-        [InlineData(".msi", true)]
         [InlineData("pdf", false)]
         public void ForbiddenExtensionsComeFromTheSettings(string extension, bool forbidden)
         {

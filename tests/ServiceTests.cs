@@ -188,10 +188,9 @@ namespace Lss.Tests
         [Fact]
         public void BadInputIsAnsweredWithItsMessage()
         {
-            var response = service.Send("createCertificateRequest", CertificateRequestTask("Петров"));
+            var error = Assert.Throws<InvalidOperationException>(() => service.Post<CertificateRequestReport>("createCertificateRequest", CertificateRequestTask("Петров")));
 
-            Assert.False(response.IsSuccessStatusCode);
-            Assert.Contains("Поле Subject со значением \\\"Петров\\\" задано некорректно.", response.Content.ReadAsStringAsync().Result);
+            Assert.Contains("Поле Subject со значением \\\"Петров\\\" задано некорректно.", error.Message);
         }
 
         private static CreateCertificateRequestTask CertificateRequestTask(string subject)

@@ -12,7 +12,7 @@ namespace Lss.UI.Visualization.Signing
     /// <summary>
     /// Модель представления окна подписания.
     /// </summary>
-    public sealed class SignWindowViewModel : ViewModelBase
+    public class SignWindowViewModel : ViewModelBase
     {
         private readonly IDialogCertificateSelector dialogCertificateSelector;
         private readonly IOperationAccessor operationAccessor;

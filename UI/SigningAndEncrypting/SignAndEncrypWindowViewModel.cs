@@ -1,30 +1,19 @@
-using System.Security.Cryptography.X509Certificates;
-using System.Windows.Input;
-using Lantevan.Lss.Common.Extensions;
 using Lantevan.Lss.Logic;
 using Lantevan.Lss.Logic.Cryptography;
-using Lantevan.Lss.UI.Visualization.Signing.Views;
 using Lss.UI.Visualization.Certificates.Views;
-using Lss.UI.Visualization.Documents.Views;
 using Lss.UI.Visualization.Encrypting.Views;
+using Lss.UI.Visualization.Signing;
 
 namespace Lss.UI.Visualization.SigningAndEncrypting
 {
     /// <summary>
-    /// Модель представления окна подписания и шифрования.
+    /// Модель представления окна подписания и шифрования: окно подписания и получатели.
     /// </summary>
-    public sealed class SignAndEncrypWindowViewModel : ViewModelBase
+    public sealed class SignAndEncrypWindowViewModel : SignWindowViewModel
     {
-        private readonly IDialogCertificateSelector dialogCertificateSelector;
-        private readonly IOperationAccessor operationAccessor;
         private readonly ICertificateVerifier certificateVerifier;
         private CertificatesGridViewModel certificates;
-        private CertificateInfoViewModel signCertificateInfo;
 
-        /// <summary>
-        /// Создает модель представления окна подписания и шифрования. Сертификат для подписи не
-        /// выбран, подписей нет.
-        /// </summary>
         /// <param name="dialogCertificateSelector">Средство выбора другого сертификата для подписи.</param>
         /// <param name="operationAccessor">Окно, которому сообщается решение пользователя.</param>
         /// <param name="certificateVerifier">Средство проверки сертификатов.</param>
@@ -32,32 +21,10 @@ namespace Lss.UI.Visualization.SigningAndEncrypting
             IDialogCertificateSelector dialogCertificateSelector,
             IOperationAccessor operationAccessor,
             ICertificateVerifier certificateVerifier)
+            : base(dialogCertificateSelector, operationAccessor, certificateVerifier)
         {
-            dialogCertificateSelector.AssertNotNull("dialogCertificateSelector");
-            operationAccessor.AssertNotNull("operationAccessor");
-            certificateVerifier.AssertNotNull("certificateVerifier");
-
-            this.dialogCertificateSelector = dialogCertificateSelector;
-            this.operationAccessor = operationAccessor;
             this.certificateVerifier = certificateVerifier;
-
-            Signatures = new SignaturesGridViewModel();
-            signCertificateInfo = new CertificateInfoViewModel(null, false, Headers.SignCertificate);
-
-            // Signing is confirmed only once there is a certificate to sign with.
-            AcceptCommand = new RelayCommand(() => this.operationAccessor.DialogResult = true, () => SignCertificateInfo.Certificate != null);
-            CancelCommand = new RelayCommand(() => this.operationAccessor.DialogResult = false);
-            SelectCertificateCommand = new RelayCommand(SelectCertificate);
         }
-
-        public ICommand AcceptCommand { get; private set; }
-
-        public ICommand CancelCommand { get; private set; }
-
-        /// <summary>
-        /// Команда выбора другого сертификата для подписи.
-        /// </summary>
-        public ICommand SelectCertificateCommand { get; private set; }
 
         /// <summary>
         /// Сертификаты получателей; при присваивании проверяется их действительность.
@@ -76,46 +43,11 @@ namespace Lss.UI.Visualization.SigningAndEncrypting
         }
 
         /// <summary>
-        /// Подписываемый и шифруемый документ.
-        /// </summary>
-        public DocumentInfoViewModel DocumentInfo { get; set; }
-
-        /// <summary>
-        /// Имеющиеся подписи документа; не null.
-        /// </summary>
-        public SignaturesGridViewModel Signatures { get; set; }
-
-        /// <summary>
         /// Сертификат для подписи; не null, его Certificate равен null, пока сертификат не выбран.
         /// </summary>
         public CertificateInfoViewModel SignCertificateInfo
         {
-            get { return signCertificateInfo; }
-            private set
-            {
-                signCertificateInfo = value;
-                OnPropertyChanged("SignCertificateInfo");
-            }
-        }
-
-        /// <summary>
-        /// Задает сертификат для подписи.
-        /// </summary>
-        /// <param name="certificate">Сертификат; null - сертификат не выбран.</param>
-        public void SetSignCertificate(X509Certificate2 certificate)
-        {
-            SignCertificateInfo = CertificateValidity.Create(certificateVerifier, certificate, Headers.SignCertificate);
-        }
-
-        private void SelectCertificate()
-        {
-            var certificate = dialogCertificateSelector.SelectCertificate(true, CertificateValidity.Flags);
-
-            // A cancelled selection (null) keeps the current certificate.
-            if (certificate != null)
-            {
-                SetSignCertificate(certificate);
-            }
+            get { return CertificateInfo; }
         }
     }
 }

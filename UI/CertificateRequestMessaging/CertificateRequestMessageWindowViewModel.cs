@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Windows.Input;
 using Lantevan.Lss.Common.Extensions;
 using Lantevan.Lss.Logic;
 using Lantevan.Lss.Logic.CryptoProviders;
@@ -13,7 +12,6 @@ namespace Lss.UI.Visualization.CertificateRequestMessaging
     /// </summary>
     public sealed class CertificateRequestMessageWindowViewModel : ViewModelBase
     {
-        private readonly IOperationAccessor operationAccessor;
         private readonly ICryptoProviderInformer cryptoProviderInformer;
         private ICryptoProvider selectedCryptoProvider;
         private IPrivateKeyContainerName privateKeyContainerName;
@@ -24,22 +22,13 @@ namespace Lss.UI.Visualization.CertificateRequestMessaging
         /// <param name="operationAccessor">Окно, которому сообщается решение пользователя.</param>
         /// <param name="cryptoProviderInformer">Средство получения криптопровайдеров.</param>
         public CertificateRequestMessageWindowViewModel(IOperationAccessor operationAccessor, ICryptoProviderInformer cryptoProviderInformer)
+            : base(operationAccessor)
         {
-            operationAccessor.AssertNotNull("operationAccessor");
             cryptoProviderInformer.AssertNotNull("cryptoProviderInformer");
-
-            this.operationAccessor = operationAccessor;
             this.cryptoProviderInformer = cryptoProviderInformer;
 
             CryptoProviders = new List<ICryptoProvider>();
-            // A request is confirmed only with a provider to create the key in.
-            AcceptCommand = new RelayCommand(() => this.operationAccessor.DialogResult = true, () => SelectedCryptoProvider != null);
-            CancelCommand = new RelayCommand(() => this.operationAccessor.DialogResult = false);
         }
-
-        public ICommand AcceptCommand { get; private set; }
-
-        public ICommand CancelCommand { get; private set; }
 
         /// <summary>
         /// Криптопровайдеры, из которых выбирает пользователь.
@@ -125,6 +114,12 @@ namespace Lss.UI.Visualization.CertificateRequestMessaging
             }
 
             return result;
+        }
+
+        protected override bool CanAccept()
+        {
+            // A request is confirmed only with a provider to create the key in.
+            return SelectedCryptoProvider != null;
         }
     }
 }

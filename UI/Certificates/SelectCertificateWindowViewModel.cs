@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Security.Cryptography.X509Certificates;
-using System.Windows.Input;
 using Lantevan.Lss.Common.Extensions;
 using Lantevan.Lss.Logic;
 
@@ -10,10 +9,9 @@ namespace Lss.UI.Visualization.Certificates
     /// <summary>
     /// Модель представления окна выбора сертификата.
     /// </summary>
-    public sealed class SelectCertificateWindowViewModel
+    public sealed class SelectCertificateWindowViewModel : ViewModelBase
     {
         private readonly IAppSettings appSettings;
-        private readonly IOperationAccessor operationAccessor;
 
         /// <summary>
         /// Создает модель представления окна выбора сертификата.
@@ -21,21 +19,14 @@ namespace Lss.UI.Visualization.Certificates
         /// <param name="appSettings">Параметры работы приложения (сертификат по умолчанию).</param>
         /// <param name="operationAccessor">Окно, которому сообщается решение пользователя.</param>
         public SelectCertificateWindowViewModel(IAppSettings appSettings, IOperationAccessor operationAccessor)
+            : base(operationAccessor)
         {
             appSettings.AssertNotNull("appSettings");
-            operationAccessor.AssertNotNull("operationAccessor");
 
             this.appSettings = appSettings;
-            this.operationAccessor = operationAccessor;
 
             Certificates = new List<X509Certificate2>();
-            AcceptCommand = new RelayCommand(() => this.operationAccessor.DialogResult = true, () => SelectedCertificate != null);
-            CancelCommand = new RelayCommand(() => this.operationAccessor.DialogResult = false);
         }
-
-        public ICommand AcceptCommand { get; private set; }
-
-        public ICommand CancelCommand { get; private set; }
 
         /// <summary>
         /// Сертификаты, из которых выбирает пользователь.
@@ -84,6 +75,11 @@ namespace Lss.UI.Visualization.Certificates
             }
 
             return certificate;
+        }
+
+        protected override bool CanAccept()
+        {
+            return SelectedCertificate != null;
         }
     }
 }

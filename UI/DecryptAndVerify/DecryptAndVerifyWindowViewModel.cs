@@ -1,4 +1,3 @@
-using System.Windows.Input;
 using Lantevan.Lss.Common.Extensions;
 using Lantevan.Lss.Logic;
 using Lantevan.Lss.Logic.Cryptography;
@@ -11,9 +10,8 @@ namespace Lss.UI.Visualization.DecryptAndVerify
     /// <summary>
     /// Модель представления окна расшифрования и проверки подписи.
     /// </summary>
-    public sealed class DecryptAndVerifyWindowViewModel
+    public sealed class DecryptAndVerifyWindowViewModel : ViewModelBase
     {
-        private readonly IOperationAccessor operationAccessor;
         private readonly ICertificateVerifier certificateVerifier;
         private CertificateInfoViewModel certificateInfo;
 
@@ -23,21 +21,13 @@ namespace Lss.UI.Visualization.DecryptAndVerify
         /// <param name="operationAccessor">Окно, которому сообщается решение пользователя.</param>
         /// <param name="certificateVerifier">Средство проверки сертификата для расшифрования.</param>
         public DecryptAndVerifyWindowViewModel(IOperationAccessor operationAccessor, ICertificateVerifier certificateVerifier)
+            : base(operationAccessor)
         {
-            operationAccessor.AssertNotNull("operationAccessor");
             certificateVerifier.AssertNotNull("certificateVerifier");
-
-            this.operationAccessor = operationAccessor;
             this.certificateVerifier = certificateVerifier;
 
             Signs = new SignaturesGridViewModel();
-            AcceptCommand = new RelayCommand(() => this.operationAccessor.DialogResult = true);
-            CancelCommand = new RelayCommand(() => this.operationAccessor.DialogResult = false);
         }
-
-        public ICommand AcceptCommand { get; private set; }
-
-        public ICommand CancelCommand { get; private set; }
 
         /// <summary>
         /// Сертификат для расшифрования. При присваивании сертификат проверяется: он показывается

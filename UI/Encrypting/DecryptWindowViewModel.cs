@@ -1,5 +1,4 @@
 using System.Security.Cryptography.X509Certificates;
-using System.Windows.Input;
 using Lantevan.Lss.Common.Extensions;
 using Lantevan.Lss.Logic;
 using Lantevan.Lss.Logic.Cryptography;
@@ -11,10 +10,8 @@ namespace Lss.UI.Visualization.Encrypting
     /// <summary>
     /// Модель представления окна расшифрования.
     /// </summary>
-    public sealed class DecryptWindowViewModel
+    public sealed class DecryptWindowViewModel : ViewModelBase
     {
-        private readonly IOperationAccessor operationAccessor;
-
         /// <summary>
         /// Создает модель представления окна расшифрования.
         /// </summary>
@@ -25,20 +22,12 @@ namespace Lss.UI.Visualization.Encrypting
             X509Certificate2 decryptCertificate,
             IOperationAccessor operationAccessor,
             ICertificateVerifier certificateVerifier)
+            : base(operationAccessor)
         {
-            operationAccessor.AssertNotNull("operationAccessor");
             certificateVerifier.AssertNotNull("certificateVerifier");
 
-            this.operationAccessor = operationAccessor;
-
             CertificateInfo = CertificateValidity.Create(certificateVerifier, decryptCertificate, Headers.DecryptCertificate);
-            AcceptCommand = new RelayCommand(() => this.operationAccessor.DialogResult = true);
-            CancelCommand = new RelayCommand(() => this.operationAccessor.DialogResult = false);
         }
-
-        public ICommand AcceptCommand { get; private set; }
-
-        public ICommand CancelCommand { get; private set; }
 
         /// <summary>
         /// Сертификат для расшифрования.

@@ -1,4 +1,3 @@
-using System.Windows.Input;
 using Lantevan.Lss.Common.Extensions;
 using Lantevan.Lss.Logic;
 using Lantevan.Lss.Logic.Cryptography;
@@ -10,9 +9,8 @@ namespace Lss.UI.Visualization.Encrypting
     /// <summary>
     /// Модель представления окна шифрования.
     /// </summary>
-    public sealed class EncryptWindowViewModel
+    public sealed class EncryptWindowViewModel : ViewModelBase
     {
-        private readonly IOperationAccessor operationAccessor;
         private readonly ICertificateVerifier certificateVerifier;
         private CertificatesGridViewModel certificates;
 
@@ -22,20 +20,11 @@ namespace Lss.UI.Visualization.Encrypting
         /// <param name="operationAccessor">Окно, которому сообщается решение пользователя.</param>
         /// <param name="certificateVerifier">Средство проверки сертификатов получателей.</param>
         public EncryptWindowViewModel(IOperationAccessor operationAccessor, ICertificateVerifier certificateVerifier)
+            : base(operationAccessor)
         {
-            operationAccessor.AssertNotNull("operationAccessor");
             certificateVerifier.AssertNotNull("certificateVerifier");
-
-            this.operationAccessor = operationAccessor;
             this.certificateVerifier = certificateVerifier;
-
-            AcceptCommand = new RelayCommand(() => this.operationAccessor.DialogResult = true);
-            CancelCommand = new RelayCommand(() => this.operationAccessor.DialogResult = false);
         }
-
-        public ICommand AcceptCommand { get; private set; }
-
-        public ICommand CancelCommand { get; private set; }
 
         /// <summary>
         /// Сертификаты получателей; при присваивании проверяется их действительность.

@@ -1,4 +1,3 @@
-using System.Windows.Input;
 using Lantevan.Lss.Common.Extensions;
 using Lantevan.Lss.Logic;
 using Lantevan.Lss.Logic.Authorization.ByPass;
@@ -9,36 +8,19 @@ namespace Lss.UI.Visualization.RequestSourceAuthorization
     /// Модель представления окна, в котором пользователь разрешает или запрещает сайту работать
     /// со службой.
     /// </summary>
-    public sealed class SourceAuthorizationWindowViewModel
+    public sealed class SourceAuthorizationWindowViewModel : ViewModelBase
     {
         private const string UnknownSourceName = "неизвестный сайт";
-
-        private readonly IOperationAccessor operationAccessor;
 
         /// <summary>
         /// Создает модель представления окна авторизации источника запроса.
         /// </summary>
         /// <param name="operationAccessor">Окно, которому сообщается решение пользователя.</param>
         public SourceAuthorizationWindowViewModel(IOperationAccessor operationAccessor)
+            : base(operationAccessor)
         {
-            operationAccessor.AssertNotNull("operationAccessor");
-
-            this.operationAccessor = operationAccessor;
-
             SourceName = UnknownSourceName;
-            AcceptCommand = new RelayCommand(() => this.operationAccessor.DialogResult = true);
-            CancelCommand = new RelayCommand(() => this.operationAccessor.DialogResult = false);
         }
-
-        /// <summary>
-        /// Команда "Разрешить".
-        /// </summary>
-        public ICommand AcceptCommand { get; private set; }
-
-        /// <summary>
-        /// Команда "Запретить".
-        /// </summary>
-        public ICommand CancelCommand { get; private set; }
 
         /// <summary>
         /// Запомнить ли решение для этого сайта.

@@ -15,7 +15,6 @@ namespace Lss.UI.Visualization.Signing
     public class SignWindowViewModel : ViewModelBase
     {
         private readonly IDialogCertificateSelector dialogCertificateSelector;
-        private readonly IOperationAccessor operationAccessor;
         private readonly ICertificateVerifier certificateVerifier;
         private CertificateInfoViewModel certificateInfo;
 
@@ -29,28 +28,19 @@ namespace Lss.UI.Visualization.Signing
             IDialogCertificateSelector dialogCertificateSelector,
             IOperationAccessor operationAccessor,
             ICertificateVerifier certificateVerifier)
+            : base(operationAccessor)
         {
             dialogCertificateSelector.AssertNotNull("dialogCertificateSelector");
-            operationAccessor.AssertNotNull("operationAccessor");
             certificateVerifier.AssertNotNull("certificateVerifier");
 
             this.dialogCertificateSelector = dialogCertificateSelector;
-            this.operationAccessor = operationAccessor;
             this.certificateVerifier = certificateVerifier;
 
             Title = "Подписание документа";
             Signatures = new SignaturesGridViewModel();
             certificateInfo = new CertificateInfoViewModel(null, false, Headers.SignCertificate);
-
-            // Signing is confirmed only once there is a certificate to sign with.
-            AcceptCommand = new RelayCommand(() => this.operationAccessor.DialogResult = true, () => CertificateInfo.Certificate != null);
-            CancelCommand = new RelayCommand(() => this.operationAccessor.DialogResult = false);
             SelectCertificateCommand = new RelayCommand(SelectCertificate);
         }
-
-        public ICommand AcceptCommand { get; private set; }
-
-        public ICommand CancelCommand { get; private set; }
 
         /// <summary>
         /// Команда выбора другого сертификата для подписи.
@@ -103,6 +93,12 @@ namespace Lss.UI.Visualization.Signing
             {
                 SetSignCertificate(certificate);
             }
+        }
+
+        protected override bool CanAccept()
+        {
+            // Signing is confirmed only once there is a certificate to sign with.
+            return CertificateInfo.Certificate != null;
         }
     }
 }

@@ -3,7 +3,6 @@ using System.Net;
 using System.ServiceModel.Channels;
 using System.ServiceModel.Description;
 using System.ServiceModel.Dispatcher;
-using System.ServiceModel.Web;
 using System.Xml;
 
 namespace Lantevan.Lss.Service
@@ -33,12 +32,7 @@ namespace Lantevan.Lss.Service
                 fault.Properties.Add(WebBodyFormatMessageProperty.Name, new WebBodyFormatMessageProperty(WebContentFormat.Json));
                 var response = new HttpResponseMessageProperty { StatusCode = HttpStatusCode.InternalServerError };
                 response.Headers[HttpResponseHeader.ContentType] = "application/json; charset=utf-8";
-                var context = WebOperationContext.Current;
-                string origin = context == null ? null : context.IncomingRequest.Headers["Origin"];
-                if (origin != null)
-                {
-                    response.Headers["Access-Control-Allow-Origin"] = origin;
-                }
+                LssService.AllowOrigin(response.Headers);
                 fault.Properties.Add(HttpResponseMessageProperty.Name, response);
             }
         }

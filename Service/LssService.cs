@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Net;
 using System.ServiceModel;
 using System.ServiceModel.Web;
 using System.Threading;
@@ -173,19 +174,22 @@ namespace Lantevan.Lss.Service
 
         public void Preflight()
         {
-            AllowOrigin();
             var headers = WebOperationContext.Current.OutgoingResponse.Headers;
+            AllowOrigin(headers);
             headers["Access-Control-Allow-Methods"] = "POST, OPTIONS";
             headers["Access-Control-Allow-Headers"] = "Content-Type";
         }
 
-        private static void AllowOrigin()
+        /// <summary>
+        /// Разрешает ответ странице, приславшей запрос: повторяет ее Origin.
+        /// </summary>
+        internal static void AllowOrigin(WebHeaderCollection responseHeaders)
         {
             var context = WebOperationContext.Current;
-            string origin = context.IncomingRequest.Headers["Origin"];
+            string origin = context == null ? null : context.IncomingRequest.Headers["Origin"];
             if (origin != null)
             {
-                context.OutgoingResponse.Headers["Access-Control-Allow-Origin"] = origin;
+                responseHeaders["Access-Control-Allow-Origin"] = origin;
             }
         }
 
@@ -212,7 +216,7 @@ namespace Lantevan.Lss.Service
         /// </summary>
         private TReport Run<TTask, TReport>(TTask task, Func<TTask, TReport> operation) where TTask : Task
         {
-            AllowOrigin();
+            AllowOrigin(WebOperationContext.Current.OutgoingResponse.Headers);
             var operationContext = OperationContext.Current;
             TReport report = default(TReport);
             Exception error = null;

@@ -65,7 +65,14 @@ namespace Lss.Tests
 
         public TReport Post<TReport>(string operation, object task, string origin = Origin)
         {
-            HttpResponseMessage response = Send(operation, task, origin);
+            return Read<TReport>(Send(operation, task, origin));
+        }
+
+        /// <summary>
+        /// The report of a response; an HTTP error becomes InvalidOperationException with its body.
+        /// </summary>
+        public TReport Read<TReport>(HttpResponseMessage response)
+        {
             string body = response.Content.ReadAsStringAsync().Result;
             if (!response.IsSuccessStatusCode)
             {

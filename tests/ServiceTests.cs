@@ -31,11 +31,10 @@ namespace Lss.Tests
         public void SignAttachedThenVerify()
         {
             var response = service.Send("sign", SignTask(true));
-            Assert.Equal(ServiceFixture.Origin, response.Headers.GetValues("Access-Control-Allow-Origin").Single());
-
-            var signed = service.Post<SignReport>("sign", SignTask(true));
+            var signed = service.Read<SignReport>(response);
             var verified = service.Post<VerifyReport>("verify", new VerifyTask { RequestId = "2", SignedData = signed.SignedData, IsAttached = true, ByPassVisualization = true });
 
+            Assert.Equal(ServiceFixture.Origin, response.Headers.GetValues("Access-Control-Allow-Origin").Single());
             Assert.Contains(service.Certificate.Thumbprint, signed.SignCertificateJson);
             Assert.Equal("2", verified.RequestId);
             Assert.True(verified.Signatures.Single().IsValid, string.Join("; ", verified.Signatures.Single().Messages));

@@ -25,9 +25,8 @@ namespace Lantevan.Lss.Logic.Implementation
             }
             var pattern = GetRegexPattern(hostTemplate);
             var hostToTest = GetHost(uri);
-            // Matching is case-sensitive: the template "*.example.com" matches "a.b.example.com"
-            // but not "A.EXAMPLE.COM".
-            return Regex.IsMatch(hostToTest, pattern);
+            // Host names ignore letter case: the template "*.example.com" matches "A.EXAMPLE.COM".
+            return Regex.IsMatch(hostToTest, pattern, RegexOptions.IgnoreCase);
         }
 
         /// <summary>

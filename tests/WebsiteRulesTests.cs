@@ -17,6 +17,8 @@ namespace Lss.Tests
         [InlineData("example.com", "http://example.com", true)]
         [InlineData("example.com", "https://mail.example.com:8443/page", true)]
         [InlineData("example.com", "a.b.example.com", true)]
+        [InlineData("Example.com", "https://mail.example.com", true)]
+        [InlineData("example.com", "MAIL.EXAMPLE.COM", true)]
         [InlineData("example.com", "badexample.com", false)]
         [InlineData("example.com", "example.com.evil.org", false)]
         [InlineData("example.com", "", false)]

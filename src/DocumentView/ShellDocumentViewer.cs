@@ -77,11 +77,13 @@ namespace Lantevan.Lss.Logic.Implementation.DocumentView
             string fileName = (string)fileNameParam;
             try
             {
-                Process process = StartProcess(fileName);
-                if (IsProcessStillWorking(process))
+                using (Process process = StartProcess(fileName))
                 {
-                    process.WaitForExit();
-                    DeleteFile(fileName);
+                    if (IsProcessStillWorking(process))
+                    {
+                        process.WaitForExit();
+                        DeleteFile(fileName);
+                    }
                 }
             }
             catch (Exception err)
